@@ -129,6 +129,12 @@ public class Constants
         public static int DefaultInSpace = 0;
     }
 
+    public static class Speeds
+    {
+        public const int Slow = 1;
+        public const int Fast = 3;
+    }
+
     public static class Events
     {
         /// <summary>

@@ -113,7 +113,7 @@ public class GameController : MonoBehaviour
 			// the board reports.
 			var isMaximisingPlayer = theBoard.Turn == Turn.Player1;
 			var bestPit = Minimax.FindBestMove(theBoard, difficulty, int.MinValue, int.MaxValue,
-			                                   isMaximisingPlayer, useTranspositionTable: true);
+			                                   isMaximisingPlayer, topCall: true);
 
 			aiMoveQueue.Enqueue(bestPit);
 		});

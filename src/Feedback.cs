@@ -1,0 +1,8 @@
+public enum Feedback {
+    GoAgain,
+    NiceCapture,
+    NiceRun,
+    GreatCapture,
+    GreatRun,
+    AIThinking
+}

@@ -1,0 +1,5 @@
+public enum MessengerMode
+{
+	REQUIRE_LISTENER,
+	DONT_REQUIRE_LISTENER,
+}

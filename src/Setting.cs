@@ -1,0 +1,9 @@
+public enum Setting {
+    Difficulty,
+    StonesPerPit,
+    Hardcore,
+    PlayerType,
+    Feedback,
+    PlaySpeed,
+    InSpace
+}

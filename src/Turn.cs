@@ -1,0 +1,4 @@
+public enum Turn {
+    Player1,
+    Player2
+}
