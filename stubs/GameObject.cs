@@ -44,11 +44,11 @@ namespace UnityEngine
                         field.SetValue(pair.copy, Remap(field.GetValue(pair.original), map));
                     }
                 }
+                copy.Add(pair.copy);
                 if (pair.original is Behaviour behaviour)
                 {
                     ((Behaviour)pair.copy).enabled = behaviour.enabled;
                 }
-                copy.Add(pair.copy);
             }
             copy.SetActive(original.activeSelf);
             return copy;
