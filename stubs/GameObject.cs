@@ -181,6 +181,12 @@ namespace UnityEngine
         public Vector3 position { get; set; }
         public Vector3 localScale { get; set; } = Vector3.one;
         public Vector3 eulerAngles { get; set; }
+        public int childCount => children.Count;
+
+        public Transform GetChild(int index)
+        {
+            return children[index];
+        }
 
         /// <summary>
         /// The world position stays, as in the engine; only whether the object is active may change.

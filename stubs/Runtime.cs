@@ -20,7 +20,8 @@ namespace UnityEngine
     public static class PlayerPrefs
     {
         private static string file = System.IO.Path.Combine(
-            Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "unity3d", "PlayerPrefs.txt");
+            Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.DoNotVerify),
+            "unity3d", "PlayerPrefs.txt");
         private static Dictionary<string, int> values;
 
         public static string path
@@ -64,9 +65,9 @@ namespace UnityEngine
         public static event Action quitting;
 
         /// <summary>
-        /// The last page that OpenURL handed to the system's browser.
+        /// The last page that OpenURL handed to the system's browser, in place of the browser.
         /// </summary>
-        public static string openedURL { get; private set; }
+        public static string openedURL { get; set; }
 
         public static void Quit()
         {
