@@ -4,6 +4,7 @@ static class Program
 {
     static void Main(string[] args)
     {
-        new GameHost().Run(Console.In, Console.Out);
+        var host = args.Length > 0 && args[0] == "dropdown" ? (Host)new DropdownHost() : new GameHost();
+        host.Run(Console.In, Console.Out);
     }
 }
