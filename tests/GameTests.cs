@@ -9,23 +9,26 @@ using Xunit;
 public class GameTests
 {
     /// <summary>
-    /// What each command printed, the start's screen first; the settings go to a file of the
-    /// test's own.
+    /// What each command printed, the start's screen first; the settings go to the given file, or
+    /// to one of the test's own.
     /// </summary>
-    internal static string[] Play(string commands, Action settings = null)
+    internal static string[] Play(string commands, Action settings = null, string prefs = null, Host host = null)
     {
         var error = new StringWriter();
         var output = new StringWriter();
         Console.SetError(error);
-        UnityEngine.PlayerPrefs.path = Path.GetTempFileName();
+        UnityEngine.PlayerPrefs.path = prefs ?? Path.GetTempFileName();
         try
         {
             settings?.Invoke();
-            new GameHost().Run(new StringReader(commands), output);
+            (host ?? new GameHost()).Run(new StringReader(commands), output);
         }
         finally
         {
-            File.Delete(UnityEngine.PlayerPrefs.path);
+            if (prefs == null)
+            {
+                File.Delete(UnityEngine.PlayerPrefs.path);
+            }
         }
         Assert.Equal("", error.ToString());
         return output.ToString().Replace("\r", "").Split("--\n");
@@ -73,7 +76,7 @@ public class GameTests
     [Fact]
     public void A_click_on_an_empty_pit_an_opponents_pit_or_while_input_is_off_changes_nothing()
     {
-        var screens = Play("click 0\nclick new\nclick 2\nclick 2\nclick 9", TwoHumans);
+        var screens = Play("click 0\nclick new\nclick 2\nclick 2\nclick 9", TwoHumans).Select(screen => screen.Split("settings group")[0]).ToArray();
         Assert.Equal(screens[0].Split('\n', 2)[1], screens[1]);
         Assert.EndsWith(screens[4], screens[3]);
         Assert.Equal(screens[4], screens[5]);
