@@ -57,7 +57,7 @@ namespace UnityEngine
 
     public static class Input
     {
-        public static Vector3 mousePosition { get; set; }
+        public static Vector3 mousePosition { get; }
     }
 
     public static class Application
