@@ -12,10 +12,10 @@ using UnityEngine.UI;
 /// </summary>
 sealed class GameHost : Host
 {
-    private readonly GameController controller;
-    private readonly SceneController sceneController;
     private const float Gravity = 9.81f;
 
+    private readonly GameController controller;
+    private readonly SceneController sceneController;
     private readonly Button newGameButton;
     private readonly Dictionary<string, Button> buttons = new Dictionary<string, Button>();
     private readonly Dictionary<string, TMP_Dropdown> dropdowns = new Dictionary<string, TMP_Dropdown>();
