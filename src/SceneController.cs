@@ -74,6 +74,12 @@ public class SceneController : MonoBehaviour {
     /// Starts at -1 so the first pre-increment in NextStonePrefab picks prefab 0.
     /// </summary>
     private int stonePrefabIndex = -1;
+    /// <summary>
+    /// Whether the game waits for the player's move, kept apart from an open popup so that closing
+    /// it restores only that.
+    /// </summary>
+    private bool pitInputWanted;
+    private bool uiBlocked;
     private const float MinDropRate = 0.15f;
     private const float MaxDropRate = 0.35f;
     private const float SetupDropRate = 0.02f;
@@ -112,6 +118,8 @@ public class SceneController : MonoBehaviour {
     }
 
     private void OnNewGame(int stonesPerPit) {
+        StopAllCoroutines();
+        AIHighlightOff();
         ReturnStonesToUnused();
         DisablePitDevices();
         var count = 12 * stonesPerPit;
@@ -146,11 +154,13 @@ public class SceneController : MonoBehaviour {
     }
 
     private void OnUIBlocked() {
-        DisablePitDevices();
+        uiBlocked = true;
+        PitDevices.SetActive(false);
     }
 
     private void OnUIUnblocked() {
-        EnablePitDevices();
+        uiBlocked = false;
+        PitDevices.SetActive(pitInputWanted);
     }
 
     private void OnAIThinking() {
@@ -352,8 +362,15 @@ public class SceneController : MonoBehaviour {
         }
     }
 
-    private void DisablePitDevices() => PitDevices.SetActive(false);
-    private void EnablePitDevices() => PitDevices.SetActive(true);
+    private void DisablePitDevices() {
+        pitInputWanted = false;
+        PitDevices.SetActive(false);
+    }
+
+    private void EnablePitDevices() {
+        pitInputWanted = true;
+        PitDevices.SetActive(!uiBlocked);
+    }
 
     private GameObject NextStonePrefab() {
         if (++stonePrefabIndex >= StonePrefabs.Count) {

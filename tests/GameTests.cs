@@ -53,6 +53,13 @@ public class GameTests
     }
 
     [Fact]
+    public void A_new_game_started_during_a_move_deals_afresh()
+    {
+        var screens = Play("click new\nclick 3 &\nclick new");
+        Assert.Contains(Board("04 04 04 04 04 04", "00 00", "04 04 04 04 04 04") + "the pits take input", screens[3]);
+    }
+
+    [Fact]
     public void A_human_move_sows_and_the_computer_answers()
     {
         var screens = Play("click new\npoint 3\nclick 3");

@@ -69,6 +69,16 @@ public class SceneTests
     }
 
     [Fact]
+    public void A_popup_closed_during_a_move_leaves_the_pits_off_and_one_open_when_the_turn_returns_keeps_them_off()
+    {
+        var screens = Play("click new\nclick 3 &\nclick settings &\nclick settings &\nclick settings\nclick settings");
+        Assert.DoesNotContain("the pits take input", screens[4]);
+        Assert.Contains("computer plays pit", screens[5]);
+        Assert.DoesNotContain("the pits take input", screens[5]);
+        Assert.Contains("the pits take input", screens[6]);
+    }
+
+    [Fact]
     public void The_support_button_opens_its_page()
     {
         Assert.StartsWith("opened https://ko-fi.com/examplestudio\n", Play("click kofi")[1]);
