@@ -104,21 +104,21 @@ sealed class Board {
 
     internal int Player1PitsScore {
         get {
-            var t = 0;
+            var total = 0;
             for (int i = 0; i <= 5; i++) {
-                t += pits[i];
+                total += pits[i];
             }
-            return t;
+            return total;
         }
     }
 
     internal int Player2PitsScore {
         get {
-            var t = 0;
+            var total = 0;
             for (int i = 7; i <= 12; i++) {
-                t += pits[i];
+                total += pits[i];
             }
-            return t;
+            return total;
         }
     }
 

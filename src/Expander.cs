@@ -67,10 +67,10 @@ public class Expander : MonoBehaviour, IPointerEnterHandler, IPointerExitHandler
     private static bool IsPointerOverGameObject(GameObject gameObject)
     {
         var data = new PointerEventData(EventSystem.current) { position = Input.mousePosition };
-        var raysastResults = new System.Collections.Generic.List<RaycastResult>();
-        EventSystem.current.RaycastAll(data, raysastResults);
+        var raycastResults = new System.Collections.Generic.List<RaycastResult>();
+        EventSystem.current.RaycastAll(data, raycastResults);
 
-        return raysastResults.Any(x => x.gameObject == gameObject);
+        return raycastResults.Any(x => x.gameObject == gameObject);
     }
 
     private IEnumerator FadeIn()

@@ -86,7 +86,7 @@ public class GameController : MonoBehaviour
 	/// Waits a speed-scaled pause, then runs the search off the main thread so frames keep
 	/// rendering while it runs.
 	/// </summary>
-	private IEnumerator AIMove(int difficulty)
+	private IEnumerator AIMove(int depth)
 	{
 		float time;
 		switch (Settings.PlaySpeed)
@@ -112,7 +112,7 @@ public class GameController : MonoBehaviour
 			// Player 1 is the maximising side, so the sign of the evaluation depends on whose turn
 			// the board reports.
 			var isMaximisingPlayer = theBoard.Turn == Turn.Player1;
-			var bestPit = Minimax.FindBestMove(theBoard, difficulty, int.MinValue, int.MaxValue,
+			var bestPit = Minimax.FindBestMove(theBoard, depth, int.MinValue, int.MaxValue,
 			                                   isMaximisingPlayer, topCall: true);
 
 			aiMoveQueue.Enqueue(bestPit);

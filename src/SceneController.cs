@@ -88,7 +88,7 @@ public class SceneController : MonoBehaviour {
     private void Start() {
         CreateStones();
         DisablePitDevices();
-        UpdateCountingOveray();
+        UpdateCountingOverlay();
         UpdateBackground();
         AIHighlightOff();
     }
@@ -146,7 +146,7 @@ public class SceneController : MonoBehaviour {
 
     private void OnSettingsSaved(Setting[] settings) {
         if (settings.Any(x => x == Setting.Hardcore)) {
-            UpdateCountingOveray();
+            UpdateCountingOverlay();
         }
         if (settings.Any(x => x == Setting.InSpace)) {
             UpdateBackground();
@@ -272,11 +272,11 @@ public class SceneController : MonoBehaviour {
             stone.SetActive(false);
             stone.transform.SetParent(UnusedStones.transform);
             var material = RandomMaterial;
-            var lodGroup = stone.GetComponent<LODGroup>().GetLODs();
-            for (var lodIndex = 0; lodIndex < lodGroup.Length; lodIndex++) {
+            var lods = stone.GetComponent<LODGroup>().GetLODs();
+            for (var lodIndex = 0; lodIndex < lods.Length; lodIndex++) {
                 // Only the first renderer of each LOD level gets the material, so every level
                 // shares one random color.
-                lodGroup[lodIndex].renderers.First().material = material;
+                lods[lodIndex].renderers.First().material = material;
             }
             unusedStones.Add(stone);
         }
@@ -395,7 +395,7 @@ public class SceneController : MonoBehaviour {
         return HighlightDuration;
     }
 
-    private void UpdateCountingOveray() {
+    private void UpdateCountingOverlay() {
         if (Settings.Hardcore) {
             HideCountingOverlay();
         } else {
