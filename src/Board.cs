@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 /// </summary>
 sealed class Board {
     private readonly bool raiseEvents;
-    private readonly int[] pits = new int[14];
+    private readonly int[] pits = new int[Constants.PitsAndMancalaCount];
 
     public Board() {
         raiseEvents = true;
@@ -17,7 +17,7 @@ sealed class Board {
     /// Copy used for search; it raises no events so simulated moves do not reach the scene or UI.
     /// </summary>
     public Board(Board board) {
-        for (int i = 0; i < 14; i++) {
+        for (int i = 0; i < Constants.PitsAndMancalaCount; i++) {
             pits[i] = board.pits[i];
         }
         Turn = board.Turn;
@@ -35,14 +35,14 @@ sealed class Board {
         GameOver = false;
         GoAgain = false;
         Turn = Turn.Player1;
-        for (int i = 0; i <= 5; i++) {
+        for (int i = Constants.Player1FirstPit; i <= Constants.Player1LastPit; i++) {
             pits[i] = stoneCount;
         }
-        for (int i = 7; i <= 12; i++) {
+        for (int i = Constants.Player2FirstPit; i <= Constants.Player2LastPit; i++) {
             pits[i] = stoneCount;
         }
-        pits[6] = 0;
-        pits[13] = 0;
+        pits[Constants.Player1Mancala] = 0;
+        pits[Constants.Player2Mancala] = 0;
     }
 
     /// <summary>
@@ -91,21 +91,21 @@ sealed class Board {
     internal bool GameOver { get; private set; }
     internal IEnumerable<int> Pits => pits;
 
-    internal static bool IsPlayer1Pit(int pit) => pit is >= 0 and <= 5;
-    internal static bool IsPlayer2Pit(int pit) => pit is >= 7 and <= 12;
-    internal static bool IsPlayer1Mancala(int pit) => pit == 6;
-    internal static bool IsPlayer2Mancala(int pit) => pit == 13;
-    internal static bool IsOpponentsMancala(Turn turn, int pit) => turn == Turn.Player1 ? pit == 13 : pit == 6;
+    internal static bool IsPlayer1Pit(int pit) => pit is >= Constants.Player1FirstPit and <= Constants.Player1LastPit;
+    internal static bool IsPlayer2Pit(int pit) => pit is >= Constants.Player2FirstPit and <= Constants.Player2LastPit;
+    internal static bool IsPlayer1Mancala(int pit) => pit == Constants.Player1Mancala;
+    internal static bool IsPlayer2Mancala(int pit) => pit == Constants.Player2Mancala;
+    internal static bool IsOpponentsMancala(Turn turn, int pit) => turn == Turn.Player1 ? pit == Constants.Player2Mancala : pit == Constants.Player1Mancala;
 
-    internal int Player1MancalaScore => pits[6];
+    internal int Player1MancalaScore => pits[Constants.Player1Mancala];
     internal int Player1TotalScore => Player1PitsScore + Player1MancalaScore;
-    internal int Player2MancalaScore => pits[13];
+    internal int Player2MancalaScore => pits[Constants.Player2Mancala];
     internal int Player2TotalScore => Player2PitsScore + Player2MancalaScore;
 
     internal int Player1PitsScore {
         get {
             var total = 0;
-            for (int i = 0; i <= 5; i++) {
+            for (int i = Constants.Player1FirstPit; i <= Constants.Player1LastPit; i++) {
                 total += pits[i];
             }
             return total;
@@ -115,7 +115,7 @@ sealed class Board {
     internal int Player2PitsScore {
         get {
             var total = 0;
-            for (int i = 7; i <= 12; i++) {
+            for (int i = Constants.Player2FirstPit; i <= Constants.Player2LastPit; i++) {
                 total += pits[i];
             }
             return total;
@@ -146,10 +146,10 @@ sealed class Board {
         capturedStones = pits[capturedPit];
         if (Turn == Turn.Player1 && IsPlayer2Pit(capturedPit)) {
             pits[capturedPit] = 0;
-            pits[6] += capturedStones;
+            pits[Constants.Player1Mancala] += capturedStones;
         } else if (Turn == Turn.Player2 && IsPlayer1Pit(capturedPit)) {
             pits[capturedPit] = 0;
-            pits[13] += capturedStones;
+            pits[Constants.Player2Mancala] += capturedStones;
         }
     }
 
@@ -185,13 +185,13 @@ sealed class Board {
         get {
             var moves = new List<int>();
             if (Turn == Turn.Player1) {
-                for (int i = 0; i <= 5; i++) {
+                for (int i = Constants.Player1FirstPit; i <= Constants.Player1LastPit; i++) {
                     if (pits[i] > 0) {
                         moves.Add(i);
                     }
                 }
             } else {
-                for (int i = 7; i <= 12; i++) {
+                for (int i = Constants.Player2FirstPit; i <= Constants.Player2LastPit; i++) {
                     if (pits[i] > 0) {
                         moves.Add(i);
                     }

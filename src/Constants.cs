@@ -17,10 +17,6 @@ public class Constants
     public const int Player2LastPit = 12;
     public const int Player2Mancala = 13;
 
-    /// <summary>
-    /// MinStones * 2 is also 6, Player1's mancala index, and NextSetupPit uses it to skip that
-    /// slot.
-    /// </summary>
     public const int MinStones = 3;
     public const int MaxStones = 6;
 

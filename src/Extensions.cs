@@ -19,7 +19,7 @@ public static class Extensions
 
         // Skips index 6 and wraps 12 to 0, so setup visits only pits: 5 becomes 7 and 12 becomes
         // 0.
-        if (pit == Constants.MinStones * 2)
+        if (pit == Constants.Player1Mancala)
         {
             pit++;
         }

@@ -122,7 +122,7 @@ public class SceneController : MonoBehaviour {
         AIHighlightOff();
         ReturnStonesToUnused();
         DisablePitDevices();
-        var count = 12 * stonesPerPit;
+        var count = Constants.PitCount * stonesPerPit;
         TakeStonesInPlay(count);
         StartCoroutine(PlaceStartingStones(count));
     }
@@ -227,7 +227,7 @@ public class SceneController : MonoBehaviour {
             // The captured pit belongs to the opponent, so a player 1 pit means player 2 captured
             // and the stones go to mancala 13, otherwise to 6.
             var capturedPitStones = stonesInPlay.Where(x => x.GetComponent<Stone>().PitId == capturedPit);
-            var playerMancala = Board.IsPlayer1Pit(capturedPit.Value) ? 13 : 6;
+            var playerMancala = Board.IsPlayer1Pit(capturedPit.Value) ? Constants.Player2Mancala : Constants.Player1Mancala;
             // Input is re-enabled and the move is reported only after the capture finishes, inside
             // CaptureStones.
             StartCoroutine(CaptureStones(capturedPitStones, playerMancala));
@@ -248,17 +248,17 @@ public class SceneController : MonoBehaviour {
     /// into 6 and 7 to 12 into 13.
     /// </summary>
     IEnumerator MoveStonesToMancala() {
-        for (int pit = 0; pit <= 5; pit++) {
+        for (int pit = Constants.Player1FirstPit; pit <= Constants.Player1LastPit; pit++) {
             var pitStones = stonesInPlay.Where(x => x.GetComponent<Stone>().PitId == pit);
             foreach (var stone in pitStones) {
-                DropStoneHigh(stone, 6);
+                DropStoneHigh(stone, Constants.Player1Mancala);
                 yield return new WaitForSeconds(FinishUpDropRate);
             }
         }
-        for (int pit = 7; pit <= 12; pit++) {
+        for (int pit = Constants.Player2FirstPit; pit <= Constants.Player2LastPit; pit++) {
             var pitStones = stonesInPlay.Where(x => x.GetComponent<Stone>().PitId == pit);
             foreach (var stone in pitStones) {
-                DropStoneHigh(stone, 13);
+                DropStoneHigh(stone, Constants.Player2Mancala);
                 yield return new WaitForSeconds(FinishUpDropRate);
             }
         }
@@ -301,7 +301,7 @@ public class SceneController : MonoBehaviour {
     /// Recounts from scratch instead of tracking deltas; stones with no PitId are skipped.
     /// </summary>
     private void UpdateCounts() {
-        Dictionary<int, int> pitCounts = new(14) {
+        Dictionary<int, int> pitCounts = new(Constants.PitsAndMancalaCount) {
             { 0, 0 },
             { 1, 0 },
             { 2, 0 },
@@ -332,7 +332,7 @@ public class SceneController : MonoBehaviour {
             } else if (Board.IsPlayer1Mancala(pit.Key)) {
                 Player1MancalaCount.text = stoneCount;
             } else if (Board.IsPlayer2Pit(pit.Key)) {
-                Player2PitCounts[pit.Key - 7].text = stoneCount;
+                Player2PitCounts[pit.Key - Constants.Player2FirstPit].text = stoneCount;
             } else if (Board.IsPlayer2Mancala(pit.Key)) {
                 Player2MancalaCount.text = stoneCount;
             }
@@ -387,9 +387,9 @@ public class SceneController : MonoBehaviour {
     /// </summary>
     private float AIHighlightDurationSetting() {
         switch (Settings.PlaySpeed) {
-            case 1:
+            case Constants.Speeds.Slow:
                 return HighlightDuration * 2;
-            case 3:
+            case Constants.Speeds.Fast:
                 return HighlightDuration / 2;
         }
         return HighlightDuration;
