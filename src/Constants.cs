@@ -28,20 +28,20 @@ public class Constants
     /// </summary>
     public static readonly Vector3[] DropPositions = new Vector3[PitsAndMancalaCount]
     {
-        new Vector3(-1.40f, 0.5f, -0.35f),  // 0
-        new Vector3(-0.82f, 0.5f, -0.35f),  // 1
-        new Vector3(-0.27f, 0.5f, -0.35f),  // 2
-        new Vector3(0.27f, 0.5f, -0.35f),   // 3
-        new Vector3(0.82f, 0.5f, -0.35f),   // 4
-        new Vector3(1.40f, 0.5f, -0.35f),   // 5
-        new Vector3(2.05f, 0.5f, 0),        // 6
-        new Vector3(1.40f, 0.5f, 0.35f),    // 7
-        new Vector3(0.82f, 0.5f, 0.35f),    // 8
-        new Vector3(0.27f, 0.5f, 0.35f),    // 9
-        new Vector3(-0.27f, 0.5f, 0.35f),   // 10
-        new Vector3(-0.82f, 0.5f, 0.35f),   // 11
-        new Vector3(-1.40f, 0.5f, 0.35f),   // 12
-        new Vector3(-2.05f, 0.5f, 0),       // 13
+        new Vector3(-Pit1, DropHeight, -PitOffset), // 0
+        new Vector3(-Pit2, DropHeight, -PitOffset), // 1
+        new Vector3(-Pit3, DropHeight, -PitOffset), // 2
+        new Vector3(Pit3, DropHeight, -PitOffset),  // 3
+        new Vector3(Pit2, DropHeight, -PitOffset),  // 4
+        new Vector3(Pit1, DropHeight, -PitOffset),  // 5
+        new Vector3(Mancala, DropHeight, 0),        // 6
+        new Vector3(Pit1, DropHeight, PitOffset),   // 7
+        new Vector3(Pit2, DropHeight, PitOffset),   // 8
+        new Vector3(Pit3, DropHeight, PitOffset),   // 9
+        new Vector3(-Pit3, DropHeight, PitOffset),  // 10
+        new Vector3(-Pit2, DropHeight, PitOffset),  // 11
+        new Vector3(-Pit1, DropHeight, PitOffset),  // 12
+        new Vector3(-Mancala, DropHeight, 0),       // 13
     };
 
     /// <summary>
@@ -50,19 +50,19 @@ public class Constants
     /// </summary>
     public static readonly Vector3[] SetupDropPositions = new Vector3[PitsAndMancalaCount - 1]
     {
-        new Vector3(-1.40f, 0.2f, -0.35f), // 0
-        new Vector3(-0.82f, 0.2f, -0.35f), // 1
-        new Vector3(-0.27f, 0.2f, -0.35f), // 2
-        new Vector3(0.27f, 0.2f, -0.35f),  // 3
-        new Vector3(0.82f, 0.2f, -0.35f),  // 4
-        new Vector3(1.40f, 0.2f, -0.35f),  // 5
-        default(Vector3),                  // 6
-        new Vector3(1.40f, 0.2f, 0.35f),   // 7
-        new Vector3(0.82f, 0.2f, 0.35f),   // 8
-        new Vector3(0.27f, 0.2f, 0.35f),   // 9
-        new Vector3(-0.27f, 0.2f, 0.35f),  // 10
-        new Vector3(-0.82f, 0.2f, 0.35f),  // 11
-        new Vector3(-1.40f, 0.2f, 0.35f),  // 12
+        new Vector3(-Pit1, SetupDropHeight, -PitOffset), // 0
+        new Vector3(-Pit2, SetupDropHeight, -PitOffset), // 1
+        new Vector3(-Pit3, SetupDropHeight, -PitOffset), // 2
+        new Vector3(Pit3, SetupDropHeight, -PitOffset),  // 3
+        new Vector3(Pit2, SetupDropHeight, -PitOffset),  // 4
+        new Vector3(Pit1, SetupDropHeight, -PitOffset),  // 5
+        default(Vector3),                                // 6
+        new Vector3(Pit1, SetupDropHeight, PitOffset),   // 7
+        new Vector3(Pit2, SetupDropHeight, PitOffset),   // 8
+        new Vector3(Pit3, SetupDropHeight, PitOffset),   // 9
+        new Vector3(-Pit3, SetupDropHeight, PitOffset),  // 10
+        new Vector3(-Pit2, SetupDropHeight, PitOffset),  // 11
+        new Vector3(-Pit1, SetupDropHeight, PitOffset),  // 12
     };
 
     private const float DropHeight = 0.5f;
@@ -82,19 +82,19 @@ public class Constants
     /// </summary>
     public static readonly Vector3[] PitPositions = new Vector3[PitsAndMancalaCount - 1]
     {
-        new Vector3(-1.40f, 0.25f, -PitOffset),
-        new Vector3(-0.82f, 0.25f, -PitOffset),
-        new Vector3(-0.27f, 0.25f, -PitOffset),
-        new Vector3(0.27f, 0.25f, -PitOffset),
-        new Vector3(0.82f, 0.25f, -PitOffset),
-        new Vector3(1.40f, 0.25f, -PitOffset),
+        new Vector3(-Pit1, PitHeight, -PitOffset),
+        new Vector3(-Pit2, PitHeight, -PitOffset),
+        new Vector3(-Pit3, PitHeight, -PitOffset),
+        new Vector3(Pit3, PitHeight, -PitOffset),
+        new Vector3(Pit2, PitHeight, -PitOffset),
+        new Vector3(Pit1, PitHeight, -PitOffset),
         default(Vector3),
-        new Vector3(1.40f, 0.25f, PitOffset),
-        new Vector3(0.82f, 0.25f, PitOffset),
-        new Vector3(0.27f, 0.25f, PitOffset),
-        new Vector3(-0.27f, 0.25f, PitOffset),
-        new Vector3(-0.82f, 0.25f, PitOffset),
-        new Vector3(-1.40f, 0.25f, PitOffset),
+        new Vector3(Pit1, PitHeight, PitOffset),
+        new Vector3(Pit2, PitHeight, PitOffset),
+        new Vector3(Pit3, PitHeight, PitOffset),
+        new Vector3(-Pit3, PitHeight, PitOffset),
+        new Vector3(-Pit2, PitHeight, PitOffset),
+        new Vector3(-Pit1, PitHeight, PitOffset),
     };
 
     public static class Settings
