@@ -21,7 +21,7 @@ static class Minimax {
         if (isMax) {
             var best = Int32.MinValue;
             // Keyed by score, so moves with equal scores keep only the first one seen.
-            var options = new Dictionary<float, int>();
+            var options = new Dictionary<int, int>();
             foreach (var option in board.PossibleMoves) {
                 var child = new Board(board);
                 child.Move(option, PlayerType.AI);
@@ -45,14 +45,13 @@ static class Minimax {
                 }
             }
             if (topCall) {
-                float key = options.Keys.Max();
-                return options[key];
+                return options[options.Keys.Max()];
             } else {
                 return best;
             }
         } else {
             var worst = Int32.MaxValue;
-            var options = new Dictionary<float, int>();
+            var options = new Dictionary<int, int>();
             foreach (var option in board.PossibleMoves) {
                 var child = new Board(board);
                 child.Move(option, PlayerType.AI);
@@ -74,8 +73,7 @@ static class Minimax {
                 }
             }
             if (topCall) {
-                float key = options.Keys.Min();
-                return options[key];
+                return options[options.Keys.Min()];
             } else {
                 return worst;
             }
