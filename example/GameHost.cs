@@ -381,7 +381,7 @@ sealed class GameHost : Host
         stone.SetActive(false);
         stone.AddComponent<Stone>();
         var renderer = stone.AddComponent<Renderer>();
-        stone.AddComponent<LODGroup>().SetLODs(new[] { new LOD(0.1f, new[] { renderer }) });
+        stone.AddComponent<LODGroup>().SetLODs(new[] { new LOD { renderers = new[] { renderer } } });
         Set(stone.AddComponent<StoneCollisionAudioPlayer>(), "CollisionSounds", clips);
         return stone;
     }
